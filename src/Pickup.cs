@@ -14,7 +14,7 @@ public class Pickup : MonoBehaviour
     //让技能掉落物品的下落
     private IEnumerator des()
     {
-        // Drops three units below the spawn height; airdrops spawn at y = 5, so they land at 2.
+        // Drops three units below the spawn height; airdrops spawn three units above a cell, so they land on it.
         airpos = transform.position - Vector3.up * 3;
         // Registered when the pickup is enabled and removed on pickup or after 10 seconds.
         manager.instance.PickupPositions.Add(airpos);
