@@ -84,14 +84,14 @@ public class AiControl : MonoBehaviour
             }
         }
 
-        //去捡最近的物品，否则随便走
+        //去捡最近的物品，否则在安全的格子里随便走
         Vector3 mubiao = now;
         foreach (Vector3 p in manager.instance.PickupPositions)
         {
             if (mubiao == now || Vector3.Distance(p, now) < Vector3.Distance(mubiao, now))
             { mubiao = p; }
         }
-        qu(kong, now, mubiao);
+        qu(mubiao == now ? an : kong, now, mubiao);
     }
 
     //朝目标走一格，没有目标时随机

@@ -328,8 +328,8 @@ public class GameTests
     [Fact]
     public void AiMatchWithAnIdlePlayerEndsWithOneWinner()
     {
-        Begin(3);
-        Do("wait 300");
+        Begin(4);
+        Do("wait 600");
         Assert.Empty(m.main);
         Assert.True(GameObject.Find("胜利") != null || GameObject.Find("失败") != null);
     }
@@ -347,6 +347,23 @@ public class GameTests
         Do("wait 3.1");
         Assert.Equal(3, target.Health);
         Assert.Equal(4, ai.Health);
+    }
+
+    [Fact]
+    public void AiInDangerStepsToTheFreeNeighbourOutOfDanger()
+    {
+        Character me = Game(2);
+        Character ai = Others(me)[0], other = Others(me)[1];
+        Put(other, 0.5f, 0.5f);
+        other.bomlong = 5;
+        other.setbom();
+        Put(other, -5.5f, -5.5f);
+        m.wallpos.Add(new Vector3(-0.5f, 0, 3.5f));
+        m.PickupPositions.Clear();
+        Put(ai, 0.5f, 3.5f);
+        ai.ControlLock = 0;
+        Do("wait 0.2");
+        Assert.Equal(new Vector3(1.5f, 0, 3.5f), ai.pos);
     }
 
     [Fact]
