@@ -78,7 +78,7 @@ public class AiControl : MonoBehaviour
             // About five cells ahead, where the skills land.
             if (Vector3.Distance(c.pos, now + main.setfx(main.Facing) * 5) <= 1)
             {
-                if (main.SkillCooldowns[0] <= 0) { main.setfrie(); }
+                if (main.SkillCooldowns[0] <= 0) { main.setfire(); }
                 else if (main.SkillCooldowns[1] <= 0) { main.setelectric(); }
                 else { main.setice(); }
             }

@@ -377,7 +377,7 @@ public class Character : MonoBehaviour
     }
 
     //设置技能的分裂状态
-    public void setfrie()
+    public void setfire()
     {
         if (Health <= 0) { return; }
         if (SkillCooldowns[0] <= 0 && farbomcount > 0)

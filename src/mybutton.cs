@@ -26,7 +26,7 @@ public class mybutton : MonoBehaviour, IPointerClickHandler
         else if (transform.parent.name == "1")
         {
             cx = 1;
-            action = new UnityEngine.Events.UnityAction(main.setfrie);
+            action = new UnityEngine.Events.UnityAction(main.setfire);
             gs = transform.Find("gs").GetComponent<Text>();
         }
         else if (transform.parent.name == "2")
