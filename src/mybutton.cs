@@ -20,24 +20,24 @@ public class mybutton : MonoBehaviour, IPointerClickHandler
         if (transform.parent.name == "0")
         {
             cx = 0;
-            action = new UnityEngine.Events.UnityAction(this.main.setbom);
+            action = main.setbom;
             gs = transform.Find("gs").GetComponent<Text>();
         }
         else if (transform.parent.name == "1")
         {
             cx = 1;
-            action = new UnityEngine.Events.UnityAction(main.setfire);
+            action = main.setfire;
             gs = transform.Find("gs").GetComponent<Text>();
         }
         else if (transform.parent.name == "2")
         {
             cx = 2;
-            action = new UnityEngine.Events.UnityAction(main.setelectric);
+            action = main.setelectric;
         }
         else
         {
             cx = 3;
-            action = new UnityEngine.Events.UnityAction(main.setice);
+            action = main.setice;
             gs = transform.Find("gs").GetComponent<Text>();
         }
         zhezhao = transform.Find("skillzhezhao").GetComponent<Image>();
