@@ -161,7 +161,7 @@ public class Character : MonoBehaviour
     //冷却时间进行更新
     private void jishi()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < SkillCooldowns.Length; i++)
         {
             jishi(ref SkillCooldowns[i]);
         }
