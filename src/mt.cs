@@ -10,7 +10,7 @@ using System;
 public class plpos
 {
     /// <summary>
-    /// Position and timing data for one player; this class's fields are not used by the code shown.
+    /// Position and timing data for one player; its fields are not used.
     /// </summary>
     public int CellX;//当前所在位置
     public List<int>[] allfx;
